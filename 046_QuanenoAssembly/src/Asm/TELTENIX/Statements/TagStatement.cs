@@ -28,6 +28,18 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Statements
         {
             var symbolService = context.ServiceProvider!.GetService<ISymbolService>();
             context.ListingWriter.Write(Location);
+            // Inside a macro definition the statement is only recorded; it reserves space each
+            // time the macro is expanded.
+            if (stack.IsCurrentlyInMacroDefine)
+            {
+                stack.CurrentMacroDefineState.Macro.AddStatement(this);
+                return;
+            }
+
+            if (!stack.CanProcessStatement)
+            {
+                return;
+            }
   
             // An unknown tag, or a tag naming something other than a struct, reports E11007 and
             // reserves nothing.
