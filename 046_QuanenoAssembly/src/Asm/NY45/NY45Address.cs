@@ -20,10 +20,9 @@ namespace Quaneno.Assembly.Asm.NY45
 
         public IAddress Advance(int step)
         {
-            // RomAddress is already in words but goes back through the byte constructor, which
-            // halves it again (word 10 with step 2 becomes 6); the section offset is halved a
-            // second time in the same way.
-            return new NY45Address(RomAddress + step, _sectionOffset);
+            // RomAddress and the section offset are in words and go back through the byte
+            // constructor, so both are doubled first (word 10 with step 2 becomes 12).
+            return new NY45Address((RomAddress + step) * 2, _sectionOffset * 2);
         }
 
         public string GetText()
