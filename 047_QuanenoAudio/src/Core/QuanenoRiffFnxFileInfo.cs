@@ -350,7 +350,8 @@ namespace Quaneno.Audio.Core
             {
                 try
                 {
-                    long ElementDataRewindPosition = reader.BaseStream.Position;
+                    // The record's end is counted from after its 4-byte prefix.
+                    long ElementDataRewindPosition = reader.BaseStream.Position + 4;
                     int SampleRateDataSize = reader.ReadInt32();
 
                     Step.FilterType = FilterTypeConverter.Convert(reader.ReadByte());
