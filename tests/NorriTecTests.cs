@@ -159,6 +159,7 @@ namespace Quaneno.Tests
         [Fact]
         public void UndoWithoutChannelStateKeepsSignalLength()
         {
+            XDisplay.Ensure();
             var channel = new Quaneno.Action.Core.DefaultChannel { Label = "A", Name = "A" };
             channel.Nodes.Add(new Quaneno.Action.Core.GeneralNode(0, 0));
             channel.Nodes.Add(new Quaneno.Action.Core.GeneralNode(1000, 50));
@@ -180,6 +181,7 @@ namespace Quaneno.Tests
         [Fact]
         public void SectionNameBoxTakesLetters()
         {
+            XDisplay.Ensure();
             CreateProject(true, false);
             try
             {

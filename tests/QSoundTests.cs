@@ -134,6 +134,7 @@ namespace Quaneno.Tests
         [Fact]
         public void RedoneMarkMoveMarksTheFileChanged()
         {
+            XDisplay.Ensure();
             var file = ProjectService.Open(MakeWave());
             Quaneno.QSound.FormSingleton.Initialize();
             Quaneno.QSound.FormSingleton.WaveComponent.OpenFile(file);
