@@ -30,9 +30,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View
             
             InputVoltageLevelView.SchmittColumnDef.Width = GridLength.Auto;
 
-            // Only Ny8B056D has its crystal oscillator choices disabled in this window. The
-            // embedded control also disables them for Ny8B058D.
-            if (maskRom.Id == MaskRomId.Ny8B056D)
+            // Ny8B056D and Ny8B058D have their crystal oscillator choices disabled, as in the
+            // embedded control.
+            if (maskRom.Id == MaskRomId.Ny8B056D || maskRom.Id == MaskRomId.Ny8B058D)
             {
                 OscFrequencyView.HighOscHxt.IsEnabled = false;
                 OscFrequencyView.HighOscXt.IsEnabled = false;
