@@ -287,5 +287,15 @@ namespace Quaneno.Tests
             public List<Html.ISectionItem> GetSpiResourceVoiceTagSection() => throw new NotSupportedException();
             public IList<Html.ISectionItem> GetVoiceSection() => throw new NotSupportedException();
         }
+
+        [Fact]
+        public void Ny3Wa4BitNamesTheOky1PinRowsO3()
+        {
+            var map = NewMap(new Html.Maps.NY3WA4BitRuleMap());
+            var field = map[DP.Pin_OutputType].Convert(new Html.OptionFields.OptionField("Item", OptionItem.PinName));
+
+            field.GetOption(new FakePin(PinType.OKY1), new FakeBin());
+            Assert.Equal("O3 Item:", field.GetName());
+        }
     }
 }

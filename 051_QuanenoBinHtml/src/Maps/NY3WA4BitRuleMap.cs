@@ -54,8 +54,8 @@ namespace Quaneno.Bin.Html.Maps
             // has its own step table.
             Set(DP.Misc_OKY1_MaxSentenceLength, new Ny3CbMaxSentenceRule());
             Set(DP.Misc_OKY2_MaxSentenceLength, new Ny3CbMaxSentenceRule());
-            Set(DP.Pin_OutputType, new ChangePinName("O3", When.PinType(PinType.Sensing)));
-            Set(DP.Pin_SinkCurrent, new ChangePinName("O3", When.PinType(PinType.Sensing)));
+            Set(DP.Pin_OutputType, new ChangePinName("O3", When.PinType(PinType.OKY1)));
+            Set(DP.Pin_SinkCurrent, new ChangePinName("O3", When.PinType(PinType.OKY1)));
         }
 
         /// <see cref="Rules.IRuleMap.InternalItem"/>
