@@ -452,9 +452,9 @@ namespace Quaneno.Bin.Core
         {
             get
             {
-                // Only the low 10 bits of the 18-bit sum are the hardware checksum; bits 10-17 are
-                // kept for the rolling-code variant.
-                return (int)(CalculateChecksum & 0x3FF);
+                // Bits 8-17 of the 18-bit sum are the 10-bit hardware checksum, the same bits the
+                // rolling-code variant returns.
+                return (int)((CalculateChecksum & 0x3FF00) >> 8);
             }
         }
 
