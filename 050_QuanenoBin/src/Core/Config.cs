@@ -65,10 +65,10 @@ namespace Quaneno.Bin.Core
         public List<int> AddressData { get; set; }
 
         /// <summary>
-        /// Shallow copy: AddressData stays the same list, so adding to a clone's list also changes
-        /// the source.
+        /// The copy gets its own AddressData list, so adding to a clone's list leaves the source
+        /// unchanged.
         /// </summary>
-        public object Clone() { return MemberwiseClone(); }
+        public object Clone() { var copy = (CustomRollingCode)MemberwiseClone(); copy.AddressData = AddressData == null ? null : new List<int>(AddressData); return copy; }
     }
 
     public class RollingCodeInsertValue : ICloneable
