@@ -41,6 +41,7 @@ namespace Quaneno.Bin.Factory
             // here; only its group key does.
             switch (ChipSeriesConveter(chipSeries)) // 先進行數值正規化
             {
+                case ChipSeries.Quaneno1:
                 case ChipSeries.Quaneno1A:
                 case ChipSeries.Quaneno10V_NY1AA:
                     return new NY1AABinFileReader(stream, releaseStream);
