@@ -127,6 +127,62 @@ namespace Quaneno.Tests
             Assert.Equal(Quaneno.Bin.Core.Options.SwitchType.Enabled, back.AutoGainControl);
             Assert.Empty(back.ExtraData);
         }
+
+        // An NY7 image's hardware checksum is bits 8-17 of its 18-bit sum, as its rolling-code checksum takes them:
+        // one instruction 0xFFF with trim 0 sums to 0x3FFC0.
+        [Fact]
+        public void Ny7HardwareChecksumTakesTheHighBitsOfItsSum()
+        {
+            var bytes = new byte[0x1010];
+            bytes[0] = 0xFF;
+            bytes[1] = 0x0F;
+            var buffer = NewInternal("Core.NY7OtpBuffer", NewInternal("Core.ByteBuffer", (IEnumerable<byte>)bytes), null);
+
+            Assert.Equal(0x3FF, ((Quaneno.Bin.Core.IRollingCodeBuffer)buffer).CalculateChecksumWithRollingCode(0));
+            Assert.Equal(0x3FF, ((Quaneno.Bin.Core.IOtpBuffer)buffer).HardwareChecksum);
+        }
+
+        // A cloned rolling-code setting has its own custom-code address list.
+        [Fact]
+        public void RollingCodeCloneKeepsItsOwnAddressList()
+        {
+            var source = new Quaneno.Bin.Core.ConfigRollingCode();
+            var clone = (Quaneno.Bin.Core.ConfigRollingCode)source.Clone();
+
+            clone.CustomRollingCodeSetting.AddressData.Add(0x10);
+
+            Assert.Empty(source.CustomRollingCodeSetting.AddressData);
+        }
+
+        // An NY8B060F image reads its PWM3 pin (word 12 bit 5) as its own option beside PWM2's.
+        [Fact]
+        public void Ny8B060FReadsPwm3ApartFromPwm2()
+        {
+            var constants = NewInternal("Core.NY8B060F_BodyConstants");
+            var items = new List<Quaneno.Bin.Core.OptionItem>();
+            foreach (var register in (System.Collections.IEnumerable)constants.GetType().GetProperty("GetSpecialRegister").GetValue(constants))
+                items.Add((Quaneno.Bin.Core.OptionItem)register.GetType().GetProperty("Item1").GetValue(register));
+
+            Assert.Contains(Quaneno.Bin.Core.OptionItem.Pwm2OutputPin, items);
+            Assert.Contains(Quaneno.Bin.Core.OptionItem.Pwm3OutputPin, items);
+        }
+
+        // A current-format bin of the first one-series group (NY1AA) gets the NY1AA reader, which then reads the
+        // stream (an empty one it refuses); no series of that group is left without a reader.
+        [Fact]
+        public void FirstGroupSeriesGetsItsReader()
+        {
+            var get = typeof(BinFileManager).Assembly.GetType("Quaneno.Bin.Factory.ReaderFactory", true).GetMethod("GetBinFileReader", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+            var error = Record.Exception(() => get.Invoke(null, new object[] { ChipSeries.Quaneno1A, "", new MemoryStream(), false }));
+
+            Assert.Contains("NY1AABinFileReader", (error?.InnerException ?? error)?.StackTrace ?? "");
+        }
+
+        // Makes one of 050's internal types by its name under Quaneno.Bin.
+        private static object NewInternal(string type, params object[] args) =>
+            Activator.CreateInstance(typeof(BinFileManager).Assembly.GetType("Quaneno.Bin." + type, true),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, args, null);
     }
 }
 
