@@ -199,8 +199,7 @@ namespace Quaneno.Tests
         {
             // A step record longer than the known fields (a newer writer's), followed by a second step.
             var fnx = new FnxFile(Enumerable.Range(0, 48).Select(i => (byte)i).ToList());
-            var first = new FnxFilterStep { FilterType = Quaneno.Audio.Encode.FilterType.LPF, Frequency1 = 3000 };
-            typeof(FnxFilterStep).GetProperty("ExtraData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(first, new byte[] { 1, 2, 3, 4, 5, 6 });
+            var first = new FnxFilterStep { FilterType = Quaneno.Audio.Encode.FilterType.LPF, Frequency1 = 3000, ExtraData = new byte[] { 1, 2, 3, 4, 5, 6 } };
             fnx.FileInfo.Sentences.Add(new FnxFilterSentence { SampleRate = 16000, Bandwidth = VoiceEncodingBandwidth.Band4800Hz });
             fnx.FileInfo.Sentences[0].Add(first);
             fnx.FileInfo.Sentences[0].Add(new FnxFilterStep { FilterType = Quaneno.Audio.Encode.FilterType.HPF, Frequency1 = 500 });

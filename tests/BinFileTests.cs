@@ -136,10 +136,10 @@ namespace Quaneno.Tests
             var bytes = new byte[0x1010];
             bytes[0] = 0xFF;
             bytes[1] = 0x0F;
-            var buffer = NewInternal("Core.NY7OtpBuffer", NewInternal("Core.ByteBuffer", (IEnumerable<byte>)bytes), null);
+            var buffer = new Quaneno.Bin.Core.NY7OtpBuffer(new Quaneno.Bin.Core.ByteBuffer(bytes));
 
-            Assert.Equal(0x3FF, ((Quaneno.Bin.Core.IRollingCodeBuffer)buffer).CalculateChecksumWithRollingCode(0));
-            Assert.Equal(0x3FF, ((Quaneno.Bin.Core.IOtpBuffer)buffer).HardwareChecksum);
+            Assert.Equal(0x3FF, buffer.CalculateChecksumWithRollingCode(0));
+            Assert.Equal(0x3FF, buffer.HardwareChecksum);
         }
 
         // A cloned rolling-code setting has its own custom-code address list.
@@ -158,10 +158,9 @@ namespace Quaneno.Tests
         [Fact]
         public void Ny8B060FReadsPwm3ApartFromPwm2()
         {
-            var constants = NewInternal("Core.NY8B060F_BodyConstants");
             var items = new List<Quaneno.Bin.Core.OptionItem>();
-            foreach (var register in (System.Collections.IEnumerable)constants.GetType().GetProperty("GetSpecialRegister").GetValue(constants))
-                items.Add((Quaneno.Bin.Core.OptionItem)register.GetType().GetProperty("Item1").GetValue(register));
+            foreach (var register in new Quaneno.Bin.Core.NY8B060F_BodyConstants().GetSpecialRegister)
+                items.Add(register.Item1);
 
             Assert.Contains(Quaneno.Bin.Core.OptionItem.Pwm2OutputPin, items);
             Assert.Contains(Quaneno.Bin.Core.OptionItem.Pwm3OutputPin, items);
@@ -172,17 +171,10 @@ namespace Quaneno.Tests
         [Fact]
         public void FirstGroupSeriesGetsItsReader()
         {
-            var get = typeof(BinFileManager).Assembly.GetType("Quaneno.Bin.Factory.ReaderFactory", true).GetMethod("GetBinFileReader", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var error = Record.Exception(() => Quaneno.Bin.Factory.ReaderFactory.GetBinFileReader(ChipSeries.Quaneno1A, "", new MemoryStream(), false));
 
-            var error = Record.Exception(() => get.Invoke(null, new object[] { ChipSeries.Quaneno1A, "", new MemoryStream(), false }));
-
-            Assert.Contains("NY1AABinFileReader", (error?.InnerException ?? error)?.StackTrace ?? "");
+            Assert.Contains("NY1AABinFileReader", error?.StackTrace ?? "");
         }
-
-        // Makes one of 050's internal types by its name under Quaneno.Bin.
-        private static object NewInternal(string type, params object[] args) =>
-            Activator.CreateInstance(typeof(BinFileManager).Assembly.GetType("Quaneno.Bin." + type, true),
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, args, null);
     }
 }
 

@@ -167,12 +167,10 @@ namespace Quaneno.Tests
             section.Channels.Add(channel);
             var window = new Quaneno.NorriTec.Gui.ActionWindow.ActionWindowControl();
             Assert.True(window.LoadData(section));
-            foreach (var name in new[] { "DataUndo", "DataRedo" })
-            {
-                window.GetType().GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(window, new object[] { new System.Collections.Generic.Dictionary<string, Quaneno.NorriTec.Gui.BeforeAfter>() });
-                Assert.Equal(1000, window.SignalLength);
-            }
+            window.DataUndo(new System.Collections.Generic.Dictionary<string, Quaneno.NorriTec.Gui.BeforeAfter>());
+            Assert.Equal(1000, window.SignalLength);
+            window.DataRedo(new System.Collections.Generic.Dictionary<string, Quaneno.NorriTec.Gui.BeforeAfter>());
+            Assert.Equal(1000, window.SignalLength);
         }
 
         /// <summary>
