@@ -170,12 +170,17 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 
             _maskRom.ELxtBuildInCap = BuildInCapVm.BuildInCap;
             _maskRom.Pwm1Pwm2AtDefaultLocation = PwmLocationVm.PwmAtDefaultLocation;
-            // IrcFreq and FreqDivider are written after base.Save, so the file it writes holds the
-            // old values; they only reach the ROM object.
-            base.Save(filePath);
+            // base.Save only fills the ROM here, as it sets IrcFreq from the plain frequency box;
+            // IrcFreq and FreqDivider are then taken from the divider box, and the file is
+            // written last so it holds them.
+            base.Save(string.Empty);
 
             _maskRom.IrcFreq = OscFrequencyVm.HighIrcFreqWithDividerVm.HighIrcFreq;
             _maskRom.FreqDivider = OscFrequencyVm.HighIrcFreqWithDividerVm.FreqDivider;
+            if (!string.IsNullOrEmpty(filePath))
+            {
+                MaskOptionWindowManager.CreateConfigureFile(filePath, _maskRom);
+            }
         }
 
         /// <summary>
