@@ -23,8 +23,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Unchecking falls back to a default for the parameter's enum type. A parameter of any
-            // other type gives null.
+            // A default for the parameter's enum type. A parameter of any other type gives null.
             object setValue = null;
             if (parameter is MicronPinType)
             {
@@ -47,13 +46,13 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel
                 setValue = MicronPinOutputMode.None;
             }
 
-            // A checked button writes its own member back. An unchecked one writes the default
-            // chosen above.
+            // A checked button writes its own member back. An unchecked one writes nothing, so
+            // the member its group just selected stays.
             if (value.Equals(true))
             {
                 return parameter; // Required to return a value to bind
             }
-            return setValue;
+            return Binding.DoNothing;
         }
     }
 }
