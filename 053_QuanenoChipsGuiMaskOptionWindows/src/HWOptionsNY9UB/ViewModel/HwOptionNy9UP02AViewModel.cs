@@ -316,9 +316,11 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
                 switch (goupModel.IoType)
                 {
                     case IoType.IoPullHigh:
-                        // Switching back to pull-high only changes PinType. OutputInitial and
-                        // InputType keep whatever an earlier output setting left in them.
+                        // Switching back to pull-high sets PinType and the pull-high input type
+                        // in place of the one an earlier output setting left. OutputInitial keeps
+                        // whatever that setting left in it.
                         pinNy9Ub.PinType = MicronPinType.IoPullHigh;
+                        pinNy9Ub.InputType = MicronPinInputType.PullHigh;
                         break;
                     case IoType.InitialOutputLow:
                         pinNy9Ub.OutputInitial = OutputInitial.SetALow;
