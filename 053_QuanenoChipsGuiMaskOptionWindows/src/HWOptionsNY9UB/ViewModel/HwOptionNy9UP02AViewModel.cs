@@ -261,9 +261,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
                     : Visibility.Hidden;
                 goupModel.WakeupEnable = pinNy9Ub.WakeupEnable;
                 goupModel.IsWakeupEnableSelect = pinNy9Ub.Supports(MicronPinFunction.WakeupTriggerSource);
-                if (pinNy9Ub.PinType == MicronPinType.InitialOutput)
+                if (pinNy9Ub.PinType == MicronPinType.OutPut)
                 {
-                    goupModel.IoType = (pinNy9Ub.OutputInitial == OutputInitial.SetALow)
+                    goupModel.IoType = (pinNy9Ub.OutputInitial == OutputInitial.Low)
                         ? IoType.InitialOutputLow
                         : IoType.InitialOutputHigh;
                     // Pins loaded as initial outputs start with T-Scan editing locked, the same
@@ -323,18 +323,18 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
                         pinNy9Ub.InputType = MicronPinInputType.PullHigh;
                         break;
                     case IoType.InitialOutputLow:
-                        pinNy9Ub.OutputInitial = OutputInitial.SetALow;
-                        pinNy9Ub.PinType = MicronPinType.InitialOutput;
+                        pinNy9Ub.OutputInitial = OutputInitial.Low;
+                        pinNy9Ub.PinType = MicronPinType.OutPut;
                         // Output pins get InputType cast from -1, a value outside the named
                         // members, in place of a real input type.
                         pinNy9Ub.InputType = (MicronPinInputType) (-1);
                         break;
                     case IoType.InitialOutputHigh:
-                        // An initial-high output is stored as OutputInitial.ResetALow, the
-                        // counterpart of SetALow used for initial-low. CreateIoModelGroup reads it
-                        // back the same way: anything other than SetALow shows as high.
-                        pinNy9Ub.OutputInitial = OutputInitial.ResetALow;
-                        pinNy9Ub.PinType = MicronPinType.InitialOutput;
+                        // An initial-high output is stored as OutputInitial.High, the
+                        // counterpart of Low used for initial-low. CreateIoModelGroup reads it
+                        // back the same way: anything other than Low shows as high.
+                        pinNy9Ub.OutputInitial = OutputInitial.High;
+                        pinNy9Ub.PinType = MicronPinType.OutPut;
                         pinNy9Ub.InputType = (MicronPinInputType)(-1);
                         break;
                 }
