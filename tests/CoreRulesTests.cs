@@ -455,6 +455,15 @@ namespace Quaneno.Tests
             Assert.Equal(saved, ReadBack(block, body).LvrVoltage);
         }
 
+        [Fact]
+        public void IxbeZoBlock_IsMadeWithAPwmPinAtItsResetType()
+        {
+            var body = (IxbeZoMaskRom)MaskRomManager.GetBody(MaskRomId.NY5Q026A);
+            body.GetPin(MicronPort.PC, 0).AddFunction(MicronPinFunction.PWM_OUTPUT);
+            body.ResetMaskOptions();
+            Assert.True(ConfigBlockConverter.ConvertFrom(body).Success);
+        }
+
         #endregion
     }
 }

@@ -60,8 +60,8 @@ namespace Quaneno.Core
             // Every pin must be an IxbeZoMicronPin, or the cast gives null and the loop throws.
             foreach (var pin in Pins.Select(mp => mp as IxbeZoMicronPin))
             {
-                // PWM-capable pins default to MULTIPLE_OUTPUT; all others default to BIDIR.
-                pin.Type = pin.Supports(MicronPinFunction.PWM_OUTPUT) ? MicronPinType.MULTIPLE_OUTPUT : MicronPinType.BIDIR;
+                // PWM-capable pins default to PWM_OUTPUT; all others default to BIDIR.
+                pin.Type = pin.Supports(MicronPinFunction.PWM_OUTPUT) ? MicronPinType.PWM_OUTPUT : MicronPinType.BIDIR;
                 pin.PullHigh = OptionSwitch.ENABLE;
                 pin.RegisterPH = OptionSwitch.DISABLE;
                 pin.LargeSink = OptionSwitch.DISABLE;

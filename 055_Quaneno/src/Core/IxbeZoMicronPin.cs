@@ -11,9 +11,9 @@ namespace Quaneno.Core
         internal IxbeZoMicronPin(MicronPort port = MicronPort.UNKNOWN, int feet = 0) :
             base(port, feet)
         {
-            // Pins that support PWM output default to PWM type and all others to OUT, so the
+            // Pins that support PWM output default to PWM_OUTPUT and all others to BIDIR, so the
             // default depends on what the base pin reports after base(port, feet) has run.
-            this.Type = this.Supports(MicronPinFunction.PWM_OUTPUT) ? MicronPinType.PWM : MicronPinType.OUT;
+            this.Type = this.Supports(MicronPinFunction.PWM_OUTPUT) ? MicronPinType.PWM_OUTPUT : MicronPinType.BIDIR;
             this.PullHigh = OptionSwitch.ENABLE;
             this.LargeSink = OptionSwitch.DISABLE;
             this.ConstantSink = OptionSwitch.DISABLE;

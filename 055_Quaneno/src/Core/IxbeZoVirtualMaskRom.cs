@@ -55,8 +55,8 @@ namespace Quaneno.Core
             // throws.
             foreach (var pin in Pins.Select(mp => mp as IxbeZoVirtualMicronPin))
             {
-                // PWM-capable pins default to MULTIPLE_OUTPUT; all others default to BIDIR.
-                pin.Type = pin.Supports(MicronPinFunction.PWM_OUTPUT) ? MicronPinType.MULTIPLE_OUTPUT : MicronPinType.BIDIR;
+                // PWM-capable pins default to PWM_OUTPUT; all others default to BIDIR.
+                pin.Type = pin.Supports(MicronPinFunction.PWM_OUTPUT) ? MicronPinType.PWM_OUTPUT : MicronPinType.BIDIR;
                 pin.PullHigh = OptionSwitch.ENABLE;
                 pin.RegisterPH = OptionSwitch.DISABLE;
                 pin.LargeSink = OptionSwitch.DISABLE;

@@ -4,7 +4,7 @@ namespace Quaneno.Core
 {
     /// <summary>
     /// Pin settings for the NY5+ virtual ROM. The constructor's values match the ROM's reset
-    /// defaults, except Type, which reset sets to MULTIPLE_OUTPUT on PWM-capable pins.
+    /// defaults, except Type, which reset sets to PWM_OUTPUT on PWM-capable pins.
     /// </summary>
     public class IxbeZoVirtualMicronPin : MicronPin
     {
