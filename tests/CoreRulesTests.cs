@@ -464,6 +464,29 @@ namespace Quaneno.Tests
             Assert.True(ConfigBlockConverter.ConvertFrom(body).Success);
         }
 
+        [Fact]
+        public void NY8F2241Block_ReadsTheNY8BE64APwmPinBack()
+        {
+            var profile = new MicronMaskRomProfileBase(ChipFamily.NY8A, new NY8MicronPin());
+            foreach (var port in new[] { MicronPort.PA, MicronPort.PB })
+                for (var feet = 0; feet < (port == MicronPort.PA ? 8 : 6); feet++)
+                    profile.AddPin(profile.CreatePin(port, feet));
+            var body = new NY8MaskRom(MaskRomId.NY8F2241, ChipSeries.NY8AA, profile) { ConfigSizeInWord = 32 };
+            Assert.Equal(MaskRomId.NY8BE64A, body.PwmMappingBody);
+            foreach (NY8MicronPin pin in body.Pins)
+                pin.PwmOutput = OptionSwitch.DISABLE;
+            ((NY8MicronPin)body.GetPin(MicronPort.PB, 3)).PwmOutput = OptionSwitch.ENABLE;
+            var block = ConfigBlockConverter.ConvertTo(body);
+            Assert.True(block.Length > 8);
+
+            body.PwmMappingBody = MaskRomId.NY8BM62D;
+            IMicronMaskRom read = body;
+            Assert.True(ConfigBlockConverter.LoadFrom(block, ref read, 8, new NY8ConfigBlockConvertConfig()));
+            Assert.Equal(MaskRomId.NY8BE64A, body.PwmMappingBody);
+            Assert.Equal(OptionSwitch.ENABLE, ((NY8MicronPin)body.GetPin(MicronPort.PB, 3)).PwmOutput);
+            Assert.Equal(OptionSwitch.DISABLE, ((NY8MicronPin)body.GetPin(MicronPort.PA, 4)).PwmOutput);
+        }
+
         #endregion
     }
 }

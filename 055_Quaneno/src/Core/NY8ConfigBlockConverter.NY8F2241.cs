@@ -23,8 +23,8 @@ namespace Quaneno.Core
             }
             else
             {
-                // The pad bit is 1 only for NY8BM62D. The reader maps pad 0 to NY8BM63D, so any
-                // other non-NY8BE62D body reads back as NY8BM63D.
+                // The pad bit is 1 only for NY8BM62D. The reader maps pad 0 to NY8BE64A, so any
+                // other non-NY8BE62D body reads back as NY8BE64A.
                 helper.Set(m62DPadReg, maskRom.PwmMappingBody == MaskRomId.NY8BM62D ? (uint)1 : 0);
                 helper.Set(f2481OptReg, 1);
                 helper.Set(e62DP1DReg, 1);
@@ -182,7 +182,7 @@ namespace Quaneno.Core
             }
             else
             {
-                _ny8MaskRom.PwmMappingBody = helper.Get(m62DPadReg) == 1 ? MaskRomId.NY8BM62D : MaskRomId.NY8BM63D;
+                _ny8MaskRom.PwmMappingBody = helper.Get(m62DPadReg) == 1 ? MaskRomId.NY8BM62D : MaskRomId.NY8BE64A;
             }
 
             NY8MicronPin pinSetting = this.GetPinSettingByName("PA.5", this._ny8MaskRom),
