@@ -555,8 +555,8 @@ namespace Quaneno.Core {
                         {LvrVoltage.V16, 0x7D}
                     }}
                 };
-                // Unlike the other models, 6 MHz Clock4 here is a separate list equal to Clock2.
-                // It stops at V18 rather than sharing the 8 MHz table with V16.
+                // Unlike the other models, 6 MHz Clock4 here is a separate list, equal to the 8 MHz
+                // Clock4 table down to V16. Clock2 stops at V18.
                 base[IrcFreq.FREQ_6] = new Dictionary<InstructionClockSelection, Dictionary<LvrVoltage, byte>>()
                 {
                     {InstructionClockSelection.Clock2, new Dictionary<LvrVoltage, byte> { //2L4T
@@ -577,11 +577,11 @@ namespace Quaneno.Core {
                         {LvrVoltage.V24, 0x5D},
                         {LvrVoltage.V22, 0x5E},
                         {LvrVoltage.V20, 0x6D},
-                        {LvrVoltage.V18, 0x73}
+                        {LvrVoltage.V18, 0x73},
+                        {LvrVoltage.V16, 0x7D}
                     }}
                 };
-                // Both modes share the 8 MHz Clock4 instance, the only NY8A053E table that
-                // includes V16.
+                // Both modes share the 8 MHz Clock4 instance, which includes V16.
                 base[IrcFreq.FREQ_4] = new Dictionary<InstructionClockSelection, Dictionary<LvrVoltage, byte>>()
                 {
                     {InstructionClockSelection.Clock2, base[IrcFreq.FREQ_8][InstructionClockSelection.Clock4]},
