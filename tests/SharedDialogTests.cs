@@ -200,5 +200,13 @@ namespace Quaneno.Tests
         {
             Assert.False(TreeContains("PIO0", new PioFile(), "S0"));
         }
+
+        [Fact]
+        public void PwmIoFileNodeFindsASignalByItsLiteralName()
+        {
+            var node = new Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem.FileNodeViewModel { PIO = new PioFile { Signals = new List<string> { "Ch[1]" } } };
+            Assert.True(node.ContainsSignal("Ch[1]"));
+            Assert.False(node.ContainsSignal("Ch1"));
+        }
     }
 }

@@ -53,9 +53,8 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem
             {
                 for (int w = 0; w < PIO.Signals.Count; w++)
                 {
-                    // Each stored signal name acts as an anchored, case-insensitive regex against
-                    // the queried signal.
-                    if (Regex.IsMatch(signal, "^" + PIO.Signals[w] + "$", RegexOptions.IgnoreCase))
+                    // Each stored signal name is matched literally as a whole, case-insensitive.
+                    if (Regex.IsMatch(signal, "^" + Regex.Escape(PIO.Signals[w]) + "$", RegexOptions.IgnoreCase))
                     {
                         return true;
                     }
