@@ -45,4 +45,24 @@ namespace Quaneno.Tests
             Assert.Equal(midiPath, Assert.Single(read.MidiSource).FilePath);
         }
     }
+
+    /// <summary>
+    /// A step row of the resource window's sentence grid, edited and rolled back.
+    /// </summary>
+    public class UpdateableResourceStepTests
+    {
+        [Fact]
+        public void CancelledSectionEditRestoresTheMuteTime()
+        {
+            var step = new Quaneno.Gui.UpdateableResource.Model.StepModel { SectionModel = new Quaneno.Gui.UpdateableResource.Model.MuteModel() };
+            step.TimeOrNumber = 10;
+
+            step.BeginEdit();
+            step.SectionModel = new Quaneno.Gui.UpdateableResource.Model.MarkModel();
+            step.CancelEdit();
+
+            Assert.IsType<Quaneno.Gui.UpdateableResource.Model.MuteModel>(step.SectionModel);
+            Assert.Equal(10, step.TimeOrNumber);
+        }
+    }
 }

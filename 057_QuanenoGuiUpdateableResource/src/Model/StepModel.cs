@@ -81,10 +81,10 @@ namespace Quaneno.Gui.UpdateableResource.Model
             {
                 return;
             }
-            // SectionModel is restored after TimeOrNumber; if the section differs, ChangedSection
-            // overwrites the restored value with that section's default.
-            TimeOrNumber = Backup.TimeOrNumber;
+            // SectionModel is restored before TimeOrNumber, so the section default that
+            // ChangedSection sets is replaced by the restored value.
             SectionModel = Backup.SectionModel;
+            TimeOrNumber = Backup.TimeOrNumber;
             Section = Backup.Section;
         }
 
