@@ -457,5 +457,26 @@ namespace Quaneno.Tests
 
             Assert.True(Quaneno.MIDIConverter.Core.NX1SubPatchTable.EnvelopeConvert(subPatch, envConfigure).EnvelopeCount > 0);
         }
+
+        /// <summary>
+        /// The NX1 instrument table without encryption writes its envelope table, C source, to
+        /// EnvTab.c beside TimberTab.c.
+        /// </summary>
+        [Fact]
+        public void Nx1PlainInstrumentTableWritesEnvelopesToCFile()
+        {
+            var config = new Quaneno.MIDIConverter.Core.NX1QMidiConfig(new List<Quaneno.MIDIConverter.Core.MIDIConverterFileData>(), null, Quaneno.Core.MaskRomId.NX11P22A) { IsEncrypt = false };
+            var output = Path.Combine(directory, "nx1");
+            Directory.CreateDirectory(output);
+
+            using (var stream = new MemoryStream())
+            {
+                new Quaneno.MIDIConverter.Core.NX1InstrumentTable(new Quaneno.MIDIConverter.PatchTableCollection(), config)
+                    .Export(new Quaneno.MIDIConverter.FileOutputStreamProvider(output), stream, new Quaneno.Core.NullProgressHandler());
+            }
+
+            Assert.Contains("EnvTab.c", Directory.GetFiles(output).Select(Path.GetFileName));
+        }
+
     }
 }

@@ -20,7 +20,7 @@ namespace Quaneno.MIDIConverter.Core
         {
             // Closes the sample output before envelope data goes to the new file.
             Dispose();
-            Formatter = InstrumentTableOutputFormatter(OutputStreamProvider.Open(Quaneno.Core.IOUtils.CombineExtension("EnvTab", Quaneno.Core.FileType.SF2)), Config);
+            Formatter = InstrumentTableOutputFormatter(OutputStreamProvider.Open(Quaneno.Core.IOUtils.CombineExtension("EnvTab", Quaneno.Core.FileType.C)), Config);
             Formatter.PrintNewLine(false);
         }
     }
