@@ -478,5 +478,31 @@ namespace Quaneno.Tests
             Assert.Contains("EnvTab.c", Directory.GetFiles(output).Select(Path.GetFileName));
         }
 
+        /// <summary>
+        /// One track: a bend range of 2 set through RPN 0, each side an NRPN data entry of 24 on
+        /// channel 1.
+        /// </summary>
+        [Fact]
+        public void Nx1DataEntryOfNrpnIsNoBendRange()
+        {
+            var events = new NAudio.Midi.MidiEventCollection(1, 480);
+            events.AddTrack();
+            events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            long tick = 0;
+            foreach (var controller in new[] { 99, 98, 6, 101, 100, 6, 99, 98, 6 })
+            {
+                var value = controller == 6 ? (tick == 50 ? 2 : 24) : 0;
+                events.AddEvent(new NAudio.Midi.ControlChangeEvent(tick, 1, (NAudio.Midi.MidiController)controller, value), 0);
+                tick += 10;
+            }
+            events.PrepareForExport();
+            var path = Path.Combine(directory, "nrpn.mid");
+            NAudio.Midi.MidiFile.Export(path, events);
+
+            var song = new Quaneno.MIDIConverter.Core.NX1MidiInfoProvider(new MemoryStream(File.ReadAllBytes(path)), "nrpn.mid", 8);
+
+            Assert.Equal(2, Assert.Single(song.PitchWheelRangeSettings).SemitoneNumber);
+        }
+
     }
 }

@@ -78,7 +78,7 @@ namespace Quaneno.MIDIConverter.Core
             var trackCount = Events.Tracks;
             for (var index = 0; index < trackCount; index++)
             {
-                // Reset for each track, so an RPN/NRPN select in one track never arms data entry
+                // Reset for each track, so an RPN select in one track never arms data entry
                 // in another.
                 var controlChange64or101 = false;
                 foreach (var midiEvent in Events.GetTrackEvents(index))
@@ -103,9 +103,9 @@ namespace Quaneno.MIDIConverter.Core
                                         ConvertedMidiEvents.Add(midiEvent);
                                         break;
                                 }
-                                // Once set, the flag stays on for the rest of the track, so every
-                                // later data entry in that track is taken as a pitch bend range.
-                                if (controlChange.Controller == MidiController.Nrpn || controlChange.Controller == MidiController.Rpn)
+                                // Either RPN select (100 or 101) arms the flag; the next data
+                                // entry in that track is taken as a pitch bend range.
+                                if (controlChange.Controller == MidiController.RegisteredParameterNumberLSB || controlChange.Controller == MidiController.Rpn)
                                 {
                                     controlChange64or101 = true;
                                 }
@@ -125,6 +125,7 @@ namespace Quaneno.MIDIConverter.Core
                                     // Range settings are not added to ConvertedMidiEvents; they
                                     // are only kept as channel and time pairs.
                                     PitchWheelRangeSettings.Add(new PitchWheelRangeSetting(midiEvent.Channel, midiEvent.AbsoluteTime, controlChange.ControllerValue));
+                                    controlChange64or101 = false;
                                 }
                             }
                             break;
