@@ -504,5 +504,35 @@ namespace Quaneno.Tests
             Assert.Equal(2, Assert.Single(song.PitchWheelRangeSettings).SemitoneNumber);
         }
 
+        /// <summary>
+        /// The text that one converted event writes for the chip.
+        /// </summary>
+        private static string ChipText(Action<Quaneno.MIDIConverter.Core.IPrintData> print)
+        {
+            var stream = new MemoryStream();
+            using (var writer = new Quaneno.MIDIConverter.Core.ConvertTextWriter(new StreamWriter(stream)))
+            {
+                print(writer);
+            }
+            return Encoding.UTF8.GetString(stream.ToArray());
+        }
+
+        /// <summary>
+        /// A full marker (number 100) of the IxbeZo format V2 takes the marker opcode 0xDD0 in
+        /// words, split as the tempo's 0xDD1 is, and opcode 8 of the serial-flash table.
+        /// </summary>
+        [Fact]
+        public void IxbeZoV2MarkerTakesMarkerOpcode()
+        {
+            Assert.True(Quaneno.Audio.Midi.InsertMarker.TryParse("M100-0-0-0-0", out var marker));
+            var data = new Quaneno.MIDIConverter.IxbeZoV2.MarkerEventData(marker, Quaneno.MIDIConverter.Collection.MidiEventConvertType.Marker);
+
+            var words = ChipText(writer => data.ConvertToChip(writer, null, null, null)).Split('\n').Select(line => line.Trim()).Where(line => line.StartsWith("DW "));
+            var bytes = ChipText(writer => data.ConvertToSPIChip(writer, null, null, null)).Split('\n').Select(line => line.Trim()).Where(line => line.Length > 0);
+
+            Assert.Equal(new[] { "DW 0x0374", "DW 0x0064" }, words);
+            Assert.Equal(new[] { ".byte 0x08", ".byte 0x64" }, bytes);
+        }
+
     }
 }

@@ -23,9 +23,7 @@ namespace Quaneno.MIDIConverter.IxbeZoV2
         internal override void ConvertToChip(IPrintData writer, List<IdbFileV2Patch> instruments, List<IdbFileV2Patch> percussions, IxbeZoQMidiConfig config)
         {
             ushort[] codes = new ushort[2];
-            // The word path uses GetMidiEventValue and the byte path uses the IxbeZoV2 lookup,
-            // the reverse of the other event classes.
-            int instruction = MidiEventServices.GetMidiEventValue(MidiEventConvertType, ChipFamily);
+            int instruction = MidiEventServices.GetIxbeZoV2GetMidiEventValue(MidiEventConvertType, ChipFamily);
             int pitch = _insertMarker.Number;
 
             writer.PrintSeparator();
@@ -41,7 +39,7 @@ namespace Quaneno.MIDIConverter.IxbeZoV2
         internal override void ConvertToSPIChip(IPrintData writer, List<IdbFileV2Patch> instruments, List<IdbFileV2Patch> percussions, IxbeZoQMidiConfig config)
         {
             byte[] codes = new byte[2];
-            int instruction = MidiEventServices.GetIxbeZoV2GetMidiEventValue(MidiEventConvertType, ChipFamily);
+            int instruction = MidiEventServices.GetMidiEventValue(MidiEventConvertType, ChipFamily);
             int pitch = _insertMarker.Number;
 
             codes[0] = (byte)(instruction & 0xF);
