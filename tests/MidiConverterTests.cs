@@ -534,5 +534,36 @@ namespace Quaneno.Tests
             Assert.Equal(new[] { ".byte 0x08", ".byte 0x64" }, bytes);
         }
 
+        /// <summary>
+        /// An NY6 program change on the drum channel, between two events, leaves the time to the
+        /// next event whole: the song writes as it does without it.
+        /// </summary>
+        [Fact]
+        public void Ny6DrumProgramChangeKeepsTimeToNextEvent()
+        {
+            var song = new Quaneno.MIDIConverter.Core.NY6MidiInfoProvider(new MemoryStream(File.ReadAllBytes(WriteNotes("drum", true, new long[0]))), "drum.mid", 4);
+            var config = new Quaneno.MIDIConverter.Core.NY6QMidiConfig(new List<Quaneno.MIDIConverter.Core.MIDIConverterFileData>(), null);
+            var idb = new Quaneno.MIDIConverter.Core.InstrumentDatabaseFileFormat();
+            idb.InstrumentPatches.Add(new Quaneno.Audio.Idb2.IdbFileV2Patch(5, "Piano", false));
+            idb.PercussionPatches.Add(new Quaneno.Audio.Idb2.IdbFileV2Patch(0, "Kit", true));
+            var conversion = new Quaneno.MIDIConverter.Core.NY6ConvertMidiEventData(new[] { song }, idb, config);
+            conversion.Convert(new Quaneno.Core.NullProgressHandler());
+            Func<NAudio.Midi.PatchChangeEvent[], string> convert = changes =>
+            {
+                conversion.TimeLine = new Quaneno.MIDIConverter.Core.TimeLine();
+                conversion.EventStates.Clear();
+                foreach (var change in changes)
+                {
+                    new Quaneno.MIDIConverter.NY6.PatchChangeEventDataConvert(conversion, change, config).Execute();
+                }
+                return ChipText(writer => conversion.EventStates.ForEach(state => state.ConvertToChip(writer, idb.InstrumentPatches, idb.PercussionPatches, config)));
+            };
+
+            var withDrum = convert(new[] { new NAudio.Midi.PatchChangeEvent(480, 10, 0), new NAudio.Midi.PatchChangeEvent(960, 1, 5) });
+            var without = convert(new[] { new NAudio.Midi.PatchChangeEvent(960, 1, 5) });
+
+            Assert.Equal(without, withDrum);
+        }
+
     }
 }

@@ -39,13 +39,12 @@ namespace Quaneno.MIDIConverter.NY6
         {
             if (_patchChangeEvent != null)
             {
-                // The timeline advances even for drum channels, so later events measure their
-                // delta from this time.
-                Conversion.TimeLine = Conversion.UpdateTimeLine(Conversion.TimeLine, _patchChangeEvent.AbsoluteTime);
-                // Drum-channel program changes emit no event; the drum instrument change is
+                // Drum-channel program changes emit no event and leave the timeline, so the next
+                // event measures its delta from the previous one; the drum instrument change is
                 // emitted by the note-on whenever the drum note changes.
                 if (!MidiEventHelper.IsPercussionChannel(_patchChangeEvent.Channel))
                 {
+                    Conversion.TimeLine = Conversion.UpdateTimeLine(Conversion.TimeLine, _patchChangeEvent.AbsoluteTime);
                     Conversion.AppendDeltaTimeEvent((int)Conversion.TimeLine.DeltaTime);
                     Conversion.EventStates.Add(new PatchChangeEventData(_patchChangeEvent, MidiEventConvertType.ChangeInstrument));
                 }
