@@ -565,5 +565,42 @@ namespace Quaneno.Tests
             Assert.Equal(without, withDrum);
         }
 
+        /// <summary>
+        /// A TELTENIX tone conversion plays a note of the voice track (track 3) once: its end adds
+        /// no second voice melody event.
+        /// </summary>
+        [Fact]
+        public void TelteNixVoiceNoteEndDoesNotPlayItAgain()
+        {
+            var events = new NAudio.Midi.MidiEventCollection(1, 480);
+            for (var track = 0; track < 4; track++)
+            {
+                events.AddTrack();
+            }
+            events.AddEvent(new NAudio.Midi.TimeSignatureEvent(0, 4, 2, 24, 8), 0);
+            events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            // Export drops empty tracks: tracks 1 and 2 keep a name each.
+            events.AddEvent(new NAudio.Midi.TextEvent("tone 1", NAudio.Midi.MetaEventType.SequenceTrackName, 0), 1);
+            events.AddEvent(new NAudio.Midi.TextEvent("tone 2", NAudio.Midi.MetaEventType.SequenceTrackName, 0), 2);
+            var noteOn = new NAudio.Midi.NoteOnEvent(480, 1, 60, 100, 480);
+            events.AddEvent(noteOn, 3);
+            events.AddEvent(noteOn.OffEvent, 3);
+            events.PrepareForExport();
+            var path = Path.Combine(directory, "voice.mid");
+            NAudio.Midi.MidiFile.Export(path, events);
+            var wav = Path.Combine(directory, "voice.wav");
+            using (var writer = new NAudio.Wave.WaveFileWriter(wav, new NAudio.Wave.WaveFormat(16000, 16, 1)))
+            {
+                writer.Write(new byte[3200], 0, 3200);
+            }
+            var song = new Quaneno.MIDIConverter.Core.TELTENIXMidiInfoProvider(new MemoryStream(File.ReadAllBytes(path)), path);
+            var config = new Quaneno.MIDIConverter.Core.TELTENIXToneConfig(new List<Quaneno.MIDIConverter.Core.MIDIConverterFileData>(),
+                new List<Quaneno.MIDIConverter.Core.TelteNixInstrumentFile> { new Quaneno.MIDIConverter.Core.TelteNixInstrumentFile { Name = "voice", FilePath = wav, BasePitch = 60 } });
+            var conversion = new Quaneno.MIDIConverter.Core.TELTENIXConvertToneEventData(new[] { song }, config);
+
+            conversion.Convert();
+
+            Assert.Single(conversion.EventStates.OfType<Quaneno.MIDIConverter.TELTENIX.VoiceMelodyEventData>());
+        }
     }
 }

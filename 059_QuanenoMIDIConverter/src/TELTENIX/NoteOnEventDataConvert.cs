@@ -64,7 +64,8 @@ namespace Quaneno.MIDIConverter.TELTENIX
             }
 
             //melody
-            if (_noteOnEvent.Track == 3)
+            // The voice track's note-off adds no event, so the sample is not played again.
+            if (_noteOnEvent.Track == 3 && _noteOnEvent.IsNoteOnEvent)
             {
                 // Both a null list and an index outside the list fall through to the "no
                 // instrument" error below.
@@ -142,7 +143,7 @@ namespace Quaneno.MIDIConverter.TELTENIX
                     AddErrorMessage(err);
                 }
             }
-            else
+            else if (_noteOnEvent.Track != 3)
             {
                 //Pitch check
                 bool isPass = true;
