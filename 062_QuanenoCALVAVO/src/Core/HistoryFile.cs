@@ -104,7 +104,7 @@ namespace Quaneno.CALVAVO.Core
                         // already seen, so the first occurrence keeps its position.
                         for (int i = 0; i < _projectMaxCount; i++)
                         {
-                            string filePath = (string)Registry.GetValue(RegistryLocation.LocalMachine, $@"Software\Quaneno\CALVAVO\RecentFile", $"mcu{i.ToString()}")!;
+                            string filePath = (string)Registry.GetValue(RegistryLocation.CurrentUser, $@"Software\Quaneno\CALVAVO\RecentFile", $"mcu{i.ToString()}")!;
                             if (!string.IsNullOrEmpty(filePath))
                             {
                                 bool flag = false;
@@ -138,7 +138,7 @@ namespace Quaneno.CALVAVO.Core
                 // Writes at most ten slots; slots past the list's end keep their old values.
                 for (int i = 0; i < _menuItems!.Count && i < _projectMaxCount; i++)
                 {
-                    Registry.SetValue(RegistryLocation.LocalMachine, $@"Software\Quaneno\CALVAVO\RecentFile", $"mcu{i.ToString()}", _menuItems![i].Title!);
+                    Registry.SetValue(RegistryLocation.CurrentUser, $@"Software\Quaneno\CALVAVO\RecentFile", $"mcu{i.ToString()}", _menuItems![i].Title!);
                 }
 
                 LastWriteTime = DateTime.Now;
