@@ -102,5 +102,14 @@ namespace Quaneno.Tests
                 pin.InputType.Next();
             Assert.Equal(Quaneno.QCode.Core.IOArgumentType.FALL, pin.InputType.Current);
         }
+
+        [Fact]
+        public void ABodyWithNoCompilerPluginKeepsTheDefaultKeywordsAndGetsNoAutoComplete()
+        {
+            var keywords = new KeywordInfoProvider();
+            keywords.SetBody("NY2A001A");
+            Assert.Equal(Quaneno.Core.ChipFamily.NY2A, keywords.Body.Family);
+            Assert.Null(new Quaneno.QCode.IntelliSense.AutoCompleteInfoProvider().GetProvider(keywords.Body));
+        }
     }
 }

@@ -2,6 +2,7 @@
 
 
 using System.Collections.Generic;
+using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IntelliSense;
 using Quaneno.QCode.Compiler.Plugins;
@@ -50,6 +51,8 @@ namespace Quaneno.QCode.Compiler
             }
             else
             {
+                // GetPlugin throws for a family with no plugin, so that family is checked first.
+                if (!PluginController.Instance.SupportedFamilies.Contains(targetBody.Family)) return;
                 var plugin = PluginController.Instance.GetPlugin(targetBody.Family);
                 if (plugin == null) return;
                 var factory = plugin.Manager.CreateIntelliSenseFactory(targetBody);

@@ -19,6 +19,8 @@ namespace Quaneno.QCode.IntelliSense
         public IAutoCompleteInfoProvider GetProvider(IMaskRom body)
         {
             if (body == null || body.Family == ChipFamily.All) return null;
+            // GetPlugin throws for a family with no plugin, so that family is checked first.
+            if (!PluginController.Instance.SupportedFamilies.Contains(body.Family)) return null;
             var plugin = PluginController.Instance.GetPlugin(body.Family);
             if (plugin == null) return null;
 
