@@ -241,4 +241,59 @@ namespace Quaneno.Tests
             }
         }
     }
+
+    /// <summary>
+    /// Variable steps of the compilers' shared code (066), built for an NY4 body through
+    /// QCodeBuilder as the editor builds.
+    /// </summary>
+    [Collection("NYASM portable install")]
+    public class QCodeSharedVariableStepTests
+    {
+        private static string[] Build(string rest, out Quaneno.QCode.Compiler.IBuildingResult result)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "qcshared-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Song.qc");
+            File.WriteAllText(file, "[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n" + rest);
+            var config = new Quaneno.QCode.Compiler.QCodeBuildConfig
+            {
+                GenerateChecklist = false,
+                ShowNYASMDialog = false,
+                PackSpiFlashData = true,
+                KeepIntermediateFiles = true,
+                BuildingDirectory = dir,
+            };
+            config.ServiceInstance.Add(new Tuple<Type, object>(typeof(Quaneno.QCode.Compiler.Service.IBodyFilter), new Quaneno.QCode.Core.Service.ChipService()));
+            using (PortableNyasm.Install("Version = 2.23\nExecutableName = nyasm.exe\n"))
+            {
+                result = new Quaneno.QCode.Compiler.QCodeBuilder().Build(file, config);
+            }
+            string asm = Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories).SingleOrDefault();
+            string[] lines = asm == null ? new string[0] : File.ReadAllLines(asm)
+                .Select(l => (l.IndexOf(';') >= 0 ? l.Substring(0, l.IndexOf(';')) : l).Trim())
+                .Where(l => l.Length > 0).ToArray();
+            Directory.Delete(dir, true);
+            return lines;
+        }
+
+        private static string Show(string[] lines, Quaneno.QCode.Compiler.IBuildingResult result)
+        {
+            return string.Join("\n", result.Messages.Select(m => m.Location.StartLine + ": " + m.Message)) + "\n--\n" + string.Join("\n", lines);
+        }
+
+        /// <summary>
+        /// A difference of two numbers is loaded as the number it is.
+        /// </summary>
+        [Fact]
+        public void DifferenceOfTwoNumbersIsLoadedAsItsValue()
+        {
+            Quaneno.QCode.Compiler.IBuildingResult result, expected;
+            string[] lines = Build("[Path]\nPowerOn: R4 = 7 - 5\n", out result);
+            string[] reference = Build("[Path]\nPowerOn: R4 = 2\n", out expected);
+
+            string[] loads = lines.Where(l => l.StartsWith("Ri_Data", StringComparison.OrdinalIgnoreCase)).ToArray();
+            Assert.True(loads.Any(), Show(lines, result));
+            Assert.Equal(reference.Where(l => l.StartsWith("Ri_Data", StringComparison.OrdinalIgnoreCase)), loads);
+        }
+    }
 }

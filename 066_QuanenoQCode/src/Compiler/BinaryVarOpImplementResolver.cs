@@ -73,7 +73,16 @@ namespace Quaneno.QCode.Compiler
             // 1. 连续赋值
             if (CheckOperandType(src1, SymbolType.NUMBER) && CheckOperandType(src2, SymbolType.NUMBER))
             {
-                var calcedOperand = CreateOperand(src1.NumberValue + src2.NumberValue);
+                // The two numbers are worked out by the expression's own operator.
+                var a = src1.NumberValue;
+                var b = src2.NumberValue;
+                var calcedOperand = CreateOperand(rhs is SubExpression ? a - b
+                    : rhs is AndExpression ? a & b
+                    : rhs is OrExpression ? a | b
+                    : rhs is XorExpression ? a ^ b
+                    : rhs is LeftShiftExpression ? a << b
+                    : rhs is RightShiftExpression ? a >> b
+                    : a + b);
                 calcedOperand.Location = TextLocationUtil.Merge(src1.Location, src2.Location);
                 return assignService.FindImplements(provider, new AssignExpression
                 {
