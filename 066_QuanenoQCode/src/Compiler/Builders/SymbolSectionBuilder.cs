@@ -192,8 +192,8 @@ namespace Quaneno.QCode.Compiler.Builders
                 symbol.Name = lhs.Name;
 
                 string regName = regId.Name;
-                // Names starting with r are stored as REGISTER. The name is kept exactly as
-                // written.
+                // Names starting with r are stored as REGISTER, or UNKNOWN when they are no
+                // built-in register name. The name is kept exactly as written.
                 if (regName.StartsWith("r", System.StringComparison.OrdinalIgnoreCase))
                 {
                     if (BuiltinRegisterNameChecker.CheckIsRegister(regName))
@@ -204,7 +204,6 @@ namespace Quaneno.QCode.Compiler.Builders
                     {
                         symbol.Type = SymbolType.UNKNOWN;
                     }
-                    symbol.Type = SymbolType.REGISTER;
                     symbol.RegisterValue = regId.Name;
                     return true;
                 }
