@@ -257,8 +257,8 @@ namespace Quaneno.QCode.Compiler
                     if(cx!=null)
                     {
                         var lst = new List<IOperandCommand>();
-                        // The copy out of y is placed before the multiply that fills y.
-                        lst.AddRange(cx);lst.AddRange(r1);return lst;
+                        // The copy out of y follows the multiply that fills y.
+                        lst.AddRange(r1);lst.AddRange(cx);return lst;
                     }
                 }
             }
