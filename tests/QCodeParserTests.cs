@@ -216,6 +216,22 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// The port-to-pin remapping rewrites a register read of a whole port into bit copies, and
+        /// leaves a later register assignment from one pin as it is.
+        /// </summary>
+        [Fact]
+        public void PortToPinRemappingLeavesALaterPinAssignmentAlone()
+        {
+            var transformer = new Quaneno.QCode.Syntax.Transform.details.SyntaxTransformer();
+            transformer.AddRule(new Quaneno.QCode.Syntax.Transform.details.IoRemappingPortToPinTransform(new Quaneno.QCode.Syntax.Transform.SimplePinRemappingService()));
+
+            string text = transformer.Transform("[Path]\nPowerOn: R1 = PA, R2 = PA.1\n");
+
+            Assert.Contains("R2 = PA.1", text);
+            Assert.DoesNotContain("R2 = 0", text);
+        }
+
+        /// <summary>
         /// Decimal time and frequency literals, and a debounce time with its unit in capitals, read
         /// the same on a machine whose culture writes decimals with a comma.
         /// </summary>

@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
 
         public override void EnterCmd_assign(QCodeParser.Cmd_assignContext context)
         {
-            if (context.var_lhs().PORT() == null)
+            if (context.var_lhs().PORT() == null && context.var_lhs().ID() == null)
                 return;
             // Reset here so a right-hand side seen in an earlier command does not steer
             // ExitCmd_assign for this one.
