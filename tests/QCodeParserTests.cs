@@ -232,6 +232,19 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// A whole port set from a number is rewritten into one assignment per pin, each pin
+        /// written as the Q-Code pin name.
+        /// </summary>
+        [Fact]
+        public void PortToPinRemappingWritesPinNames()
+        {
+            var transformer = new Quaneno.QCode.Syntax.Transform.details.SyntaxTransformer();
+            transformer.AddRule(new Quaneno.QCode.Syntax.Transform.details.IoRemappingPortToPinTransform(new Quaneno.QCode.Syntax.Transform.SimplePinRemappingService()));
+
+            Assert.Equal("[Path]\nPowerOn: PA.0 = 1, PA.1 = 0, PA.2 = 1, PA.3 = 0\n", transformer.Transform("[Path]\nPowerOn: PA = 5\n"));
+        }
+
+        /// <summary>
         /// Decimal time and frequency literals, and a debounce time with its unit in capitals, read
         /// the same on a machine whose culture writes decimals with a comma.
         /// </summary>

@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
             {
                 // Each item carries a leading ", " that ReplaceWithText_Or_DeleteIfEmpty strips
                 // from the first entry.
-                sb.AppendFormat(", !{0}", pin);
+                sb.AppendFormat(", !{0}.{1}", pin.Port, pin.Feet);
             });
 
             ReplaceWithText_Or_DeleteIfEmpty(context, sb);
@@ -121,7 +121,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
 
                 ForeachExistPin(varRhsPortText, (PinName pin, int idx) =>
                 {
-                    sb.AppendFormat(", {0}.{1} = {2}", target, idx, pin);
+                    sb.AppendFormat(", {0}.{1} = {2}.{3}", target, idx, pin.Port, pin.Feet);
                 });
 
                 ReplaceWithText_Or_DeleteIfEmpty(context, sb);
@@ -135,12 +135,12 @@ namespace Quaneno.QCode.Syntax.Transform.details
                 // becomes high nibble a and low nibble b.
                 ForeachExistPin(idPair[1], (PinName pin, int idx) =>
                 {
-                    sb.AppendFormat(", {0}.{1} = {2}", target, idx, pin);
+                    sb.AppendFormat(", {0}.{1} = {2}.{3}", target, idx, pin.Port, pin.Feet);
                 });
 
                 ForeachExistPin(idPair[0], (PinName pin, int idx) =>
                 {
-                    sb.AppendFormat(", {0}.{1} = {2}", target, idx + 4, pin);
+                    sb.AppendFormat(", {0}.{1} = {2}.{3}", target, idx + 4, pin.Port, pin.Feet);
                 });
 
                 ReplaceWithText_Or_DeleteIfEmpty(context, sb);
@@ -164,7 +164,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
                 {
                     // Bit idx of the value drives pin idx; for value 5 the pins 0 to 3 get 1, 0,
                     // 1, 0.
-                    sb.AppendFormat(", {0} = {1}", pin, (value >> idx) & 1);
+                    sb.AppendFormat(", {0}.{1} = {2}", pin.Port, pin.Feet, (value >> idx) & 1);
                 });
 
                 ReplaceWithText_Or_DeleteIfEmpty(context, sb);
@@ -176,7 +176,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
                 StringBuilder sb = new StringBuilder();
                 ForeachExistPin(port, (PinName pin, int idx) =>
                 {
-                    sb.AppendFormat(", {0} = {1}.{2}", pin, valText, idx);
+                    sb.AppendFormat(", {0}.{1} = {2}.{3}", pin.Port, pin.Feet, valText, idx);
                 });
 
                 ReplaceWithText_Or_DeleteIfEmpty(context, sb);
