@@ -84,9 +84,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors {
             var debounceTime = options.Debounce;
             // NY4 chips and programs without matrix pins keep the configured debounce unchanged.
             if (options.ChipGroup != ChipGroup.NY4Group && io.MatrixPins.Any()) {
-                // The option value is scaled by 1000 to line up with the microsecond scan delay
-                // and debounce below.
-                var mkeyInt = (int)options.GetValue(OptionId.VolumeOffset) * 1000;
+                // The key scan interval (ms, 0 when unset) is scaled by 1000 to line up with the
+                // microsecond scan delay and debounce below.
+                var mkeyInt = (int)(options.GetValue(OptionId.ScankeyInterval) ?? 0) * 1000;
                 // convert the scan delay to microseconds
                 int sdInt = 0;
                 // An unlisted scan delay leaves sdInt at 0, so only the key period counts.
