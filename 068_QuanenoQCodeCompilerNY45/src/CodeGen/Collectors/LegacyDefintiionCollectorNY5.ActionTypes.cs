@@ -91,19 +91,19 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors {
                 int sdInt = 0;
                 // An unlisted scan delay leaves sdInt at 0, so only the key period counts.
                 switch ((MatrixScanDelay)options.GetValue(OptionId.MatrixScanDelay)) {
-                    case MatrixScanDelay.Short:
+                    case MatrixScanDelay.DELAY_256US:
                         sdInt = 256;
                         break;
-                    case MatrixScanDelay.Medium:
+                    case MatrixScanDelay.DELAY_512US:
                         sdInt = 512;
                         break;
-                    case MatrixScanDelay.Long:
+                    case MatrixScanDelay.DELAY_768US:
                         sdInt = 768;
                         break;
-                    case MatrixScanDelay.XL:
+                    case MatrixScanDelay.DELAY_1024US:
                         sdInt = 1024;
                         break;
-                    case MatrixScanDelay.XXL:
+                    case MatrixScanDelay.DELAY_1536US:
                         sdInt = 1536;
                         break;
                 }
