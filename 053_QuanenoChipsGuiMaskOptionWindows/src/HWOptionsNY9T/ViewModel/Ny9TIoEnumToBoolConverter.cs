@@ -23,29 +23,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A default for the parameter's enum type. A parameter of any other type gives null.
-            object setValue = null;
-            if (parameter is MicronPinType)
-            {
-                setValue = MicronPinType.GPIO;
-            }
-            if (parameter is MicronPinInputType)
-            {
-                setValue = MicronPinInputType.Pull10Kohm;
-            }
-            if (parameter is MicronPinOutputType)
-            {
-                setValue = MicronPinOutputType.DriveOutput;
-            }
-            if (parameter is PinConnectType)
-            {
-                setValue = PinConnectType.Sink;
-            }
-            if (parameter is MicronPinOutputMode)
-            {
-                setValue = MicronPinOutputMode.None;
-            }
-
             // A checked button writes its own member back. An unchecked one writes nothing, so
             // the member its group just selected stays.
             if (value.Equals(true))
